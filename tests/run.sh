@@ -1,0 +1,26 @@
+#!/usr/bin/env bash
+# Builds Uninstall.exe and the user32 stand-in, then runs the program in scratch folders under Xvfb.
+set -u
+cd "$(dirname "$0")/.."
+if [ "${1:-}" != run ]; then
+    dotnet build src >/dev/null || { dotnet build src; exit 1; }
+    gcc -shared -fPIC -o stubs/libuser32.so stubs/user32.c -lX11 || exit 1
+    PATH="$PWD/stubs:$PATH" LD_LIBRARY_PATH="$PWD/stubs" exec xvfb-run -a bash "$0" run
+fi
+exe="$PWD/src/bin/Debug/net48/Uninstall.exe"
+passed=0 failed=0
+check() { if eval "$2"; then passed=$((passed + 1)); else failed=$((failed + 1)); echo "FAIL: $1"; echo "$out"; fi; }
+# Runs Uninstall.exe in a new scratch folder, made ready by $1; the output waits for the installer stand-in.
+uninstall() { dir=$(mktemp -d); cd "$dir"; eval "$1"; out=$(mono "$exe" 2>&1); rc=$?; }
+
+uninstall :
+check "installer started with the product code" '[ $rc = 0 ] && [[ $out == *"/package {BB8F8690-3010-4888-B24F-AF5B44982083}"* ]]'
+
+xterm -T "Mini BPM" & xterm=$!
+for i in $(seq 50); do xwininfo -name "Mini BPM" >/dev/null 2>&1 && break; sleep 0.2; done
+uninstall :
+sleep 1
+check "Mini BPM window closed" '[ $rc = 0 ] && ! kill -0 $xterm 2>/dev/null'
+
+echo "$passed passed, $failed failed"
+[ $failed = 0 ]
