@@ -159,7 +159,7 @@ namespace Uninstall
                     {
                         // Disposing ProcessThread objects releases their wrappers only and does
                         // not stop the threads; Kill below is what ends the process.
-                        Proces.Threads[I].Dispose();
+                        Proces.Threads[I]?.Dispose();
                     }
                     Proces.Kill();
                 }

@@ -22,5 +22,10 @@ uninstall :
 sleep 1
 check "Mini BPM window closed" '[ $rc = 0 ] && ! kill -0 $xterm 2>/dev/null'
 
+# Processes named like the product, ignoring case, are killed; a longer name is not.
+uninstall 'for name in "Mini BPM" "MINI bpm" "Mini BPMx"; do cp /bin/sleep "$name"; "./$name" 60 & pids+=($!); done'
+kill "${pids[@]}" 2>/dev/null; states=""; for pid in "${pids[@]}"; do wait $pid 2>/dev/null; states+=" $?"; done
+check "product processes killed" '[ $rc = 0 ] && [ "$states" = " 137 137 143" ]'
+
 echo "$passed passed, $failed failed"
 [ $failed = 0 ]
