@@ -130,7 +130,7 @@ namespace Uninstall
             {
                 // The recursive delete throws if any file in the folder is still locked, and
                 // nothing here catches it.
-                Directory.Delete(@"C:\Zalvivia\ZalviviaMini", true);
+                Directory.Delete(ZalviviaMiniStrFolder, true);
             }
 
 

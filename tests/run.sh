@@ -23,9 +23,16 @@ sleep 1
 check "Mini BPM window closed" '[ $rc = 0 ] && ! kill -0 $xterm 2>/dev/null'
 
 # Processes named like the product, ignoring case, are killed; a longer name is not.
-uninstall 'for name in "Mini BPM" "MINI bpm" "Mini BPMx"; do cp /bin/sleep "$name"; "./$name" 60 & pids+=($!); done'
-kill "${pids[@]}" 2>/dev/null; states=""; for pid in "${pids[@]}"; do wait $pid 2>/dev/null; states+=" $?"; done
+{
+    uninstall 'for name in "Mini BPM" "MINI bpm" "Mini BPMx"; do cp /bin/sleep "$name"; "./$name" 60 & pids+=($!); done'
+    kill "${pids[@]}"; states=""; for pid in "${pids[@]}"; do wait $pid; states+=" $?"; done
+} 2>/dev/null
 check "product processes killed" '[ $rc = 0 ] && [ "$states" = " 137 137 143" ]'
+
+# The install folder, as the program names it here, is deleted with what it holds.
+folder='C:\Zalvivia\ZalviviaMini\'
+uninstall 'mkdir "$folder"; touch "$folder/MiniBpm.txt" "$folder/ZalviviaMiniXML.xml"'
+check "install folder deleted" '[ $rc = 0 ] && [ ! -e "$folder" ]'
 
 echo "$passed passed, $failed failed"
 [ $failed = 0 ]
