@@ -109,14 +109,17 @@ namespace Uninstall
                 // windows installer
                 startInfo.FileName = Path.Combine(Environment.SystemDirectory, "msiexec.exe");
 
-                // executing the package
-                startInfo.Arguments = " /package {BB8F8690-3010-4888-B24F-AF5B44982083}";
+                // removing the package
+                startInfo.Arguments = " /x {BB8F8690-3010-4888-B24F-AF5B44982083}";
 
                 startInfo.CreateNoWindow = true;
                 process.StartInfo = startInfo;
 
                 // starts the process
                 process.Start();
+
+                // waits for the installer to end before the folder is deleted
+                process.WaitForExit();
                 
             }
 
@@ -128,9 +131,17 @@ namespace Uninstall
 
             if (Directory.Exists(ZalviviaMiniStrFolder))
             {
-                // The recursive delete throws if any file in the folder is still locked, and
-                // nothing here catches it.
-                Directory.Delete(ZalviviaMiniStrFolder, true);
+                // A file that is still locked or read-only leaves the folder in place.
+                try
+                {
+                    Directory.Delete(ZalviviaMiniStrFolder, true);
+                }
+                catch (IOException)
+                {
+                }
+                catch (UnauthorizedAccessException)
+                {
+                }
             }
 
 

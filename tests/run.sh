@@ -14,7 +14,7 @@ check() { if eval "$2"; then passed=$((passed + 1)); else failed=$((failed + 1))
 uninstall() { dir=$(mktemp -d); cd "$dir"; eval "$1"; out=$(mono "$exe" 2>&1); rc=$?; }
 
 uninstall :
-check "installer started with the product code" '[ $rc = 0 ] && [[ $out == *"/package {BB8F8690-3010-4888-B24F-AF5B44982083}"* ]]'
+check "installer started with the product code" '[ $rc = 0 ] && [[ $out == *"/x {BB8F8690-3010-4888-B24F-AF5B44982083}"* ]]'
 
 xterm -T "Mini BPM" & xterm=$!
 for i in $(seq 50); do xwininfo -name "Mini BPM" >/dev/null 2>&1 && break; sleep 0.2; done
@@ -33,6 +33,16 @@ check "product processes killed" '[ $rc = 0 ] && [ "$states" = " 137 137 143" ]'
 folder='C:\Zalvivia\ZalviviaMini\'
 uninstall 'mkdir "$folder"; touch "$folder/MiniBpm.txt" "$folder/ZalviviaMiniXML.xml"'
 check "install folder deleted" '[ $rc = 0 ] && [ ! -e "$folder" ]'
+
+# A file that can't be deleted leaves the folder, and the program still ends well.
+uninstall 'mkdir "$folder"; touch "$folder/MiniBpm.txt"; chattr +i "$folder/MiniBpm.txt"'
+chattr -i "$folder/MiniBpm.txt"
+check "undeletable file kept, no crash" '[ $rc = 0 ] && [ -e "$folder/MiniBpm.txt" ]'
+
+# The folder goes only once the installer has ended: this installer still finds it at its end.
+installer() { mkdir "$folder"; printf '#!/bin/sh\nsleep 1; [ -d '"'%s'"' ] && echo "folder kept"\n' "$folder" >msiexec.exe; chmod +x msiexec.exe; PATH=$PWD:$PATH; }
+uninstall installer
+check "install folder kept until the installer ends" '[ $rc = 0 ] && [[ $out == *"folder kept"* ]] && [ ! -e "$folder" ]'
 
 echo "$passed passed, $failed failed"
 [ $failed = 0 ]
