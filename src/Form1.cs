@@ -12,7 +12,7 @@ namespace Uninstall
     /// </summary>
     public class Form1 : Form
     {
-        #region PInvoke-2015-08-05-2
+        #region PInvoke
 
         [DllImport("user32.dll", CharSet = CharSet.Auto)]
         public static extern int PostMessage(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam);
