@@ -154,25 +154,25 @@ namespace Uninstall
         private void killProcess(string ApplicationName)
         {
 
-            System.Diagnostics.Process[] Process;
+            Process[] processes;
 
             //'Get all Process
-            Process = System.Diagnostics.Process.GetProcesses();
+            processes = Process.GetProcesses();
 
             //'For each Processes
-            foreach (Process Proces in Process)
+            foreach (Process process in processes)
             {
                 //'if name equals this process process name
-                if (Proces.ProcessName.ToLower() + ".exe" == ApplicationName.ToLower() + ".exe")
+                if (process.ProcessName.ToLower() + ".exe" == ApplicationName.ToLower() + ".exe")
                 {
                     //'close process
-                    for (int I = 0; I < Proces.Threads.Count; I++)
+                    for (int I = 0; I < process.Threads.Count; I++)
                     {
                         // Disposing ProcessThread objects releases their wrappers only and does
                         // not stop the threads; Kill below is what ends the process.
-                        Proces.Threads[I]?.Dispose();
+                        process.Threads[I]?.Dispose();
                     }
-                    Proces.Kill();
+                    process.Kill();
                 }
             }
 
