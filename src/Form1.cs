@@ -90,8 +90,7 @@ namespace Uninstall
         private void DoUnInstall()
         {
            
-            IntPtr ptrWnd = IntPtr.Zero;
-            ptrWnd = FindWindow(null, "Mini BPM");
+            IntPtr ptrWnd = FindWindow(null, "Mini BPM");
             // FindWindow matches on the window title only; when no window titled "Mini BPM"
             // exists, nothing is posted.
             if (!ptrWnd.Equals(IntPtr.Zero))
